@@ -25,7 +25,7 @@ public class HostControls : MonoBehaviour
 	Transform p2pgDunkerParent;
 	GameObject p2pgDunkParent;
 
-	public Rigidbody2D[] p2pgDunker;
+	public Rigidbody2D[] p2pgDunker = new Rigidbody2D[3];
 
 	Transform trP2cA;
 	public Transform trP2cB;
@@ -37,7 +37,7 @@ public class HostControls : MonoBehaviour
 	Transform p2cDunkerParent;
 	GameObject p2cDunkParent;
 
-	public Rigidbody2D[] p2cDunker;
+	public Rigidbody2D[] p2cDunker = new Rigidbody2D[3];
 
 	Transform p2pgParent;
 	Transform p2pgHand;

@@ -1,0 +1,4 @@
+/// <summary>Told by MultiplayerController when a sign-in attempt ends.</summary>
+public interface GameMasterListener {
+    void GPLoggedIn(bool loggedIn);
+}

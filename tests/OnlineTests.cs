@@ -1,0 +1,189 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GooglePlayGames;
+using UnityEngine;
+using Xunit;
+
+public class OnlineMatchTests : GameTest {
+    /// <summary>Runs this copy's frames in real time until the condition holds or the seconds pass.</summary>
+    bool RunUntil(Func<bool> condition, float seconds) {
+        for (float t = 0; t < seconds; t += 0.05f) {
+            if (condition()) {
+                return true;
+            }
+            Thread.Sleep(50);
+            session.Wait(0.05f);
+        }
+        return condition();
+    }
+
+    [Fact]
+    public void TwoCopiesMeetPlayAndLeave() {
+        Environment.SetEnvironmentVariable("ROOM_PORT", "47941");
+        // This copy searches first, so it is the first participant and hosts.
+        Do("key Space", "key M", "wait 0.2", "tap MPStartGameBtn", "tap MPStartGameBtn");
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + typeof(Session).Assembly.Location + "\"") {
+            RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
+        };
+        info.Environment["PREFS_FILE"] = prefsFile + ".other";
+        using Process other = Process.Start(info);
+        try {
+            PlayTheMatch(other);
+        } finally {
+            PlayGamesPlatform.Instance.RealTime.LeaveRoom();
+            if (!other.HasExited) {
+                other.Kill();
+            }
+            File.Delete(prefsFile + ".other");
+        }
+    }
+
+    void PlayTheMatch(Process other) {
+        other.StandardInput.Write(string.Join("\n", "key Space", "key M", "wait 0.2", "tap MPStartGameBtn", "tap MPStartGameBtn",
+            "wait 4", "show teamSR[0]", "show P1Btn", "hold P2Btn", "wait 0.3", "release P2Btn", "wait 1.5", "show P1ScoreText",
+            "wait 6", "show MPRatingText", "show MPWonText") + "\n");
+        other.StandardInput.Close();
+
+        Assert.True(RunUntil(() => Obj("HostGame") != null && Get<TextMesh>("GameTimeText").text != "", 20));
+        Assert.False(Active("ClientGame"));
+        Assert.Equal(-50f, Obj("P2Btn").transform.position.y);
+        // The client's team info: its jersey (offset by 30) and its rating, counted as a loss for now.
+        Assert.True(RunUntil(() => Sprite("teamSR[1]") == "flagSprites[11]", 5));
+        Assert.Equal(new[] { 984, 1, 0, 1 }, gm.globalMaster.mpStats);
+        // The client's jump reaches the host's copy of its players.
+        Assert.True(RunUntil(() => Get<Rigidbody2D>("P2PGLegs").velocity.y > 1f, 8));
+        Vector2 hand = Obj("P1PGHand").transform.position;
+        Do("move Bball " + hand.x + " " + hand.y, "wait 0.2", "hold P1Btn", "wait 0.1", "release P1Btn", "move Bball -4.5 3.6", "wait 0.1");
+        Assert.Equal("3", Text("P1ScoreText"));
+        RunUntil(() => false, 3);
+        Do("key Escape", "tap QuitGameBtn");
+        Assert.True(RunUntil(() => Obj("MPMenuScreen") != null, 5));
+        session.Wait(0.1f);
+        Assert.True(Active("MPMenuScreen"));
+        Assert.Equal("984", Text("MPRatingText"));
+        Assert.Equal("1", Text("MPLostText"));
+
+        Assert.True(other.WaitForExit(30000));
+        string[] shown = other.StandardOutput.ReadToEnd().Split('\n');
+        Assert.Contains(shown, l => l.StartsWith("teamSR[0] active") && l.EndsWith("flagSprites[11]"));
+        Assert.Contains(shown, l => l.StartsWith("P1Btn active at (-7.00, -50.00)"));
+        Assert.Contains(shown, l => l.StartsWith("P1ScoreText") && l.EndsWith("text \"3\""));
+        // The host left first: the client's rating is finalised as a win.
+        Assert.Contains(shown, l => l.StartsWith("MPRatingText") && l.EndsWith("text \"1016\""));
+        Assert.Contains(shown, l => l.StartsWith("MPWonText") && l.EndsWith("text \"1\""));
+    }
+}
+
+/// <summary>
+/// The "MPGame" scene built and awake but not started, so that one side's messages can be handed to
+/// the other side's receiver in this process.
+/// </summary>
+public class OnlineRuleTests : GameTest {
+    MultiplayerController mp => MultiplayerController.Instance;
+    byte[] LastSent => PlayGamesPlatform.Instance.RealTime.sent.Last();
+    MPFunctions mpFunc => Get<MPFunctions>("GameMaster");
+
+    public OnlineRuleTests() {
+        Engine.LoadScene("MPGame");
+        // With no room, the game controller is not started; it still receives what is handed over.
+        Get<MPGameController>("GameMaster").enabled = false;
+        mp.updateListener = Get<MPGameController>("GameMaster");
+    }
+
+    void HandOver(byte[] message) {
+        mp.OnRealTimeMessageReceived(true, "other", message);
+    }
+
+    void SendHostUpdate(byte order, byte p1Score) {
+        mp.SendHostUpdate(order, mpFunc.PosToShort(0), mpFunc.PosToShort(5), 0, 127, 127, 127, 127, 127, 0, 127, 127, 127, 0, 127, 127, 0, 127, 127, 127, 0, p1Score, 0, 60, 10, 0);
+        Assert.Equal(29, LastSent.Length);
+        HandOver(LastSent);
+    }
+
+    [Fact]
+    public void ClientTakesNewerHostUpdatesOnlyAndTheOrderWraps() {
+        SendHostUpdate(230, 2);
+        Assert.Equal("2", Text("P1ScoreText"));
+        SendHostUpdate(229, 3);
+        SendHostUpdate(1, 3);
+        Assert.Equal("2", Text("P1ScoreText"));
+        SendHostUpdate(0, 5);
+        Assert.Equal("5", Text("P1ScoreText"));
+        Assert.Equal("60", Text("GameTimeText"));
+    }
+
+    [Fact]
+    public void ShortOrUnknownMessagesAreDropped() {
+        SendHostUpdate(10, 2);
+        HandOver(LastSent.Take(28).ToArray());
+        HandOver(new byte[] { 9, 11, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5, 5 });
+        HandOver(new byte[0]);
+        Assert.Equal("2", Text("P1ScoreText"));
+    }
+
+    [Fact]
+    public void HostCorrectsAClientThatDriftsTooFarElseFollowsIt() {
+        HostControls host = Get<HostControls>("GameMaster");
+        byte x = mpFunc.PosToByte(-1.5f), y = mpFunc.PosToByte(-3f), arm = mpFunc.RotToByte(0.1f);
+        host.UpdatePositions(1, (byte)(x + 2), y, 0, 127, 127, 127, arm, mpFunc.PosToByte(-3.5f), y, 0, 127, 127, 127, arm);
+        Assert.Equal(-1.5f, Obj("P2PGLegs").transform.position.x, 3);
+        host.UpdatePositions(2, (byte)(x + 8), y, 0, 127, 127, 127, arm, mpFunc.PosToByte(-3.5f), y, 0, 127, 127, 127, arm);
+        Assert.Equal(mpFunc.ByteToPos((byte)(x + 8)), Obj("P2PGLegs").transform.position.x, 3);
+        int sent = PlayGamesPlatform.Instance.RealTime.sent.Count;
+        host.UpdatePositions(3, (byte)(x + 20), y, 0, 127, 127, 127, arm, mpFunc.PosToByte(-3.5f), y, 0, 127, 127, 127, arm);
+        Assert.Equal(sent + 1, PlayGamesPlatform.Instance.RealTime.sent.Count);
+        Assert.Equal(2, LastSent[0]);
+        Assert.Equal(mpFunc.ByteToPos((byte)(x + 8)), Obj("P2PGLegs").transform.position.x, 3);
+    }
+
+    [Fact]
+    public void ClientArmSwingDownUpDownReleasesTheHostsShot() {
+        Controls controls = Get<Controls>("GameMaster");
+        HostControls host = Get<HostControls>("GameMaster");
+        controls.GotoStartGame(1, 0, 13, false, 0);
+        session.Wait(1.2f);
+        Vector2 hand = Obj("P2PGHand").transform.position;
+        Obj("Bball").transform.position = hand;
+        Get<Rigidbody2D>("Bball").isKinematic = false;
+        session.Wait(0.2f);
+        Assert.Equal(3, controls.bBallPoss);
+        Assert.Equal(1, host.p2PGAWillShoot);
+        byte order = 1;
+        foreach (float armTurn in new[] { 100f, 50f, 120f, 60f }) {
+            host.UpdatePositions(order++, mpFunc.PosToByte(-1.5f), mpFunc.PosToByte(-3f), 0, 127, 127, 127, mpFunc.RotToByte(armTurn),
+                mpFunc.PosToByte(-3.5f), mpFunc.PosToByte(-3f), 0, 127, 127, 127, mpFunc.RotToByte(0.1f));
+            Assert.Equal(armTurn == 60f ? 0 : 3, controls.bBallPoss);
+        }
+        Assert.True(Get<Rigidbody2D>("Bball").velocity.x > 0);
+    }
+
+    [Fact]
+    public void GameOverMessageShowsTheHostsStatsOnTheClient() {
+        SendHostUpdate(1, 4);
+        mp.SendGameOverMessage(40, 60, 5, 7, 20, 43, 1, 2);
+        HandOver(LastSent);
+        Assert.Equal(0f, Obj("GameOver").transform.position.x);
+        Assert.Equal(new[] { "40%", "60%", "5", "7", "20%", "43%", "1", "2" }, new[] { "P1StatPossession", "P2StatPossession",
+            "P1StatShots", "P2StatShots", "P1StatAccuracy", "P2StatAccuracy", "P1StatSteals", "P2StatSteals" }.Select(Text));
+        Assert.Equal(1, gm.stats[0]);
+        Assert.False(Active("Bball_CL"));
+    }
+
+    [Fact]
+    public void EncodingsRoundTripWithinOneStepAndTolerancesHold() {
+        Assert.Equal(3.3f, mpFunc.ByteToPos(mpFunc.PosToByte(3.3f)), 1);
+        Assert.Equal(-9.99f, mpFunc.ShortToPos(mpFunc.PosToShort(-9.99f)), 3);
+        Assert.Equal(10f, mpFunc.ByteToPos(mpFunc.PosToByte(25f)), 3);
+        Assert.Equal(270f, mpFunc.ByteToRot(mpFunc.RotToByte(270.5f)), 0);
+        Assert.Equal(-12f, mpFunc.ByteToVel(mpFunc.VelToByte(-30f)), 3);
+        Assert.True(mpFunc.ToleratePos(Vector2.zero, new Vector2(0.4f, 0.2f)));
+        Assert.False(mpFunc.ToleratePos(Vector2.zero, new Vector2(0.5f, 0f)));
+        Assert.True(mpFunc.TolerateClientDifference(Vector2.zero, new Vector2(0.6f, 0.3f)));
+        Assert.False(mpFunc.TolerateAng(10f, 15f));
+        Assert.False(mpFunc.IsMoving(new Vector2(3f, 0f)));
+        Assert.True(mpFunc.IsMoving(new Vector2(0.1f, -0.1f)));
+    }
+}
