@@ -137,6 +137,9 @@ public class OnlineRuleTests : GameTest {
         Assert.Equal(sent + 1, PlayGamesPlatform.Instance.RealTime.sent.Count);
         Assert.Equal(2, LastSent[0]);
         Assert.Equal(mpFunc.ByteToPos((byte)(x + 8)), Obj("P2PGLegs").transform.position.x, 3);
+        // The correction puts the client's own players where the host has them.
+        HandOver(LastSent);
+        Assert.Equal(Obj("P2PGLegs").transform.position.x, Obj("P2PGLegs_CL").transform.position.x, 1);
     }
 
     [Fact]
@@ -158,6 +161,19 @@ public class OnlineRuleTests : GameTest {
             Assert.Equal(armTurn == 60f ? 0 : 3, controls.bBallPoss);
         }
         Assert.True(Get<Rigidbody2D>("Bball").velocity.x > 0);
+    }
+
+    [Fact]
+    public void HostSendsItsStatsAtGameOverAndKeepsItsRatingOnALoss() {
+        Controls controls = Get<Controls>("GameMaster");
+        MultiplayerController.Instance.SignIn();
+        gm.globalMaster.SetTempRating(1000);
+        controls.GotoStartGame(1, 0, 13, false, 0);
+        session.Wait(61f);
+        Assert.True(Get<HostControls>("GameMaster").gameEnded);
+        byte[] over = PlayGamesPlatform.Instance.RealTime.sent.Last(m => m[0] == 5);
+        Assert.Equal(new byte[] { 5, 0, 0, 0, 0, 0, 0, 0, 0 }, over);
+        Assert.Equal(new[] { 984, 1, 0, 1 }, gm.globalMaster.mpStats);
     }
 
     [Fact]
