@@ -188,8 +188,9 @@ public static class Scenes {
             }
             screen = Obj("HostGame", screen, 0, 0);
         }
-        Obj("Bball" + suffix, screen, 0, 5).AddComponent<CircleCollider2D>().radius = 0.25f;
-        GameObject.Find("Bball" + suffix).AddComponent<Rigidbody2D>();
+        GameObject ball = Obj("Bball" + suffix, screen, 0, 5);
+        ball.AddComponent<CircleCollider2D>().radius = 0.25f;
+        ball.AddComponent<Rigidbody2D>();
         Obj("BballProp" + suffix, screen, 0, -50);
         string[] players = { "P1PG", "P1C", "P2PG", "P2C" };
         float[] startX = { 1.5f, 3.5f, -1.5f, -3.5f };
