@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -8,6 +9,8 @@ using UnityEngine;
 using Xunit;
 
 public class OnlineMatchTests : GameTest {
+    readonly List<string> shown = new List<string>();
+
     /// <summary>Runs this copy's frames in real time until the condition holds or the seconds pass.</summary>
     bool RunUntil(Func<bool> condition, float seconds) {
         for (float t = 0; t < seconds; t += 0.05f) {
@@ -20,6 +23,17 @@ public class OnlineMatchTests : GameTest {
         return condition();
     }
 
+    bool Shown(string start, string end) {
+        lock (shown) {
+            return shown.Any(l => l.StartsWith(start) && l.EndsWith(end));
+        }
+    }
+
+    static void Tell(Process other, params string[] commands) {
+        other.StandardInput.Write(string.Join("\n", commands) + "\n");
+        other.StandardInput.Flush();
+    }
+
     [Fact]
     public void TwoCopiesMeetPlayAndLeave() {
         Environment.SetEnvironmentVariable("ROOM_PORT", "47941");
@@ -30,6 +44,8 @@ public class OnlineMatchTests : GameTest {
         };
         info.Environment["PREFS_FILE"] = prefsFile + ".other";
         using Process other = Process.Start(info);
+        other.OutputDataReceived += (sender, e) => { lock (shown) { shown.Add(e.Data ?? ""); } };
+        other.BeginOutputReadLine();
         try {
             PlayTheMatch(other);
         } finally {
@@ -42,23 +58,23 @@ public class OnlineMatchTests : GameTest {
     }
 
     void PlayTheMatch(Process other) {
-        other.StandardInput.Write(string.Join("\n", "key Space", "key M", "wait 0.2", "tap MPStartGameBtn", "tap MPStartGameBtn",
-            "wait 4", "show teamSR[0]", "show P1Btn", "hold P2Btn", "wait 0.3", "release P2Btn", "wait 1.5", "show P1ScoreText",
-            "wait 6", "show MPRatingText", "show MPWonText") + "\n");
-        other.StandardInput.Close();
-
+        Tell(other, "key Space", "key M", "wait 0.2", "tap MPStartGameBtn", "tap MPStartGameBtn");
         Assert.True(RunUntil(() => Obj("HostGame") != null && Get<TextMesh>("GameTimeText").text != "", 20));
         Assert.False(Active("ClientGame"));
         Assert.Equal(-50f, Obj("P2Btn").transform.position.y);
         // The client's team info: its jersey (offset by 30) and its rating, counted as a loss for now.
         Assert.True(RunUntil(() => Sprite("teamSR[1]") == "flagSprites[11]", 5));
         Assert.Equal(new[] { 984, 1, 0, 1 }, gm.globalMaster.mpStats);
+        Tell(other, "wait 0.5", "show teamSR[0]", "show P1Btn", "hold P2Btn", "wait 0.3", "release P2Btn");
         // The client's jump reaches the host's copy of its players.
         Assert.True(RunUntil(() => Get<Rigidbody2D>("P2PGLegs").velocity.y > 1f, 8));
+        // The ball is tossed up after the tip-off.
+        Assert.True(RunUntil(() => !Get<Rigidbody2D>("Bball").isKinematic, 3));
         Vector2 hand = Obj("P1PGHand").transform.position;
         Do("move Bball " + hand.x + " " + hand.y, "wait 0.2", "hold P1Btn", "wait 0.1", "release P1Btn", "move Bball -4.5 3.6", "wait 0.1");
         Assert.Equal("3", Text("P1ScoreText"));
-        RunUntil(() => false, 3);
+        Tell(other, "wait 0.5", "show P1ScoreText");
+        Assert.True(RunUntil(() => Shown("P1ScoreText", "text \"3\""), 5));
         Do("key Escape", "tap QuitGameBtn");
         Assert.True(RunUntil(() => Obj("MPMenuScreen") != null, 5));
         session.Wait(0.1f);
@@ -66,14 +82,15 @@ public class OnlineMatchTests : GameTest {
         Assert.Equal("984", Text("MPRatingText"));
         Assert.Equal("1", Text("MPLostText"));
 
+        Tell(other, "wait 1", "show MPRatingText", "show MPWonText");
+        other.StandardInput.Close();
         Assert.True(other.WaitForExit(30000));
-        string[] shown = other.StandardOutput.ReadToEnd().Split('\n');
-        Assert.Contains(shown, l => l.StartsWith("teamSR[0] active") && l.EndsWith("flagSprites[11]"));
-        Assert.Contains(shown, l => l.StartsWith("P1Btn active at (-7.00, -50.00)"));
-        Assert.Contains(shown, l => l.StartsWith("P1ScoreText") && l.EndsWith("text \"3\""));
+        other.WaitForExit();
+        Assert.True(Shown("teamSR[0] active", "flagSprites[11]"));
+        Assert.True(Shown("P1Btn active at (-7.00, -50.00)", ""));
         // The host left first: the client's rating is finalised as a win.
-        Assert.Contains(shown, l => l.StartsWith("MPRatingText") && l.EndsWith("text \"1016\""));
-        Assert.Contains(shown, l => l.StartsWith("MPWonText") && l.EndsWith("text \"1\""));
+        Assert.True(Shown("MPRatingText", "text \"1016\""));
+        Assert.True(Shown("MPWonText", "text \"1\""));
     }
 }
 
