@@ -1,6 +1,7 @@
 // The start program: the engine's part. It builds "Main", runs the frame loop of the engine
 // stand-in paced in real time, and reads one command a line from standard input until it ends:
 //   tap NAME | hold NAME | release NAME | key NAME | wait SECONDS | move NAME X Y | show NAME
+//   | collide NAME OTHER VX VY
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -89,6 +90,16 @@ public class Session {
                 if (body != null) {
                     body.velocity = Vector2.zero;
                 }
+                Frame();
+                break;
+            case "collide":
+                GameObject hitter = words.Length > 2 ? Engine.FindAny(words[2]) : null;
+                Rigidbody2D other = hitter == null ? null : hitter.GetComponent<Rigidbody2D>();
+                if (other == null) {
+                    Engine.Log("no body " + (words.Length > 2 ? words[2] : "named"));
+                    return;
+                }
+                Engine.Collide(target, other, new Vector2(float.Parse(words[3], CultureInfo.InvariantCulture), float.Parse(words[4], CultureInfo.InvariantCulture)));
                 Frame();
                 break;
             case "show":

@@ -209,9 +209,9 @@ public class MatchTests : GameTest {
 
     [Fact]
     public void PlayersBumpingPushTheOtherBodyOnly() {
-        Engine.Collide(Obj("P1PGBody"), Get<Rigidbody2D>("P2PGBody"), new Vector2(2, 0));
+        Do("collide P1PGBody P2PGBody 2 0");
         Assert.Equal(new Vector2(20, 0), Get<Rigidbody2D>("P2PGBody").velocity);
-        Engine.Collide(Obj("P1PGBody"), Get<Rigidbody2D>("P1PGBody"), new Vector2(2, 0));
+        Do("collide P1PGBody P1PGBody 2 0");
         Assert.Equal(Vector2.zero, Get<Rigidbody2D>("P1PGBody").velocity);
     }
 
