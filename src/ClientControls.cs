@@ -553,10 +553,10 @@ public class ClientControls : MonoBehaviour {
         byte p1cBPosX, byte p1cBPosY, byte p1cBRotZ, byte p1cBVelX, byte p1cBVelY, byte p1cBAng, byte p1cARot,
         byte p1Score, byte p2Score, byte gameTime, byte possTime, byte ballPoss
         ) {
-        // Messages that are older or repeated are dropped. Wrap-around is accepted only when
-        // exactly 0 follows a value above 200, for example 230 then 0; a 1 arriving after 230 is
-        // dropped.
-        if (messageOrder > oppMessageOrder || (oppMessageOrder > 200 && messageOrder == 0)) {
+        // Messages that are older or repeated are dropped. The counter wraps, so a message up to
+        // 127 ahead of the last one counts as newer, for example 230 then 1; a 250 arriving after
+        // 1 is dropped.
+        if (messageOrder != oppMessageOrder && (byte)(messageOrder - oppMessageOrder) < 128) {
             oppMessageOrder = messageOrder;
             pos.x = mpFunc.ByteToPos(p1pgBPosX); pos.y = mpFunc.ByteToPos(p1pgBPosY);
             eulers.z = mpFunc.ByteToRot(p1pgBRotZ);
@@ -673,7 +673,7 @@ public class ClientControls : MonoBehaviour {
         // Corrections have their own sequence counter, so they are ordered independently of the
         // regular updates. Unlike UpdatePositions, they overwrite the local team's pose with no
         // tolerance check.
-        if (messageOrder > oppCorrMessageOrder || (oppCorrMessageOrder > 200 && messageOrder == 0)) {
+        if (messageOrder != oppCorrMessageOrder && (byte)(messageOrder - oppCorrMessageOrder) < 128) {
             oppCorrMessageOrder = messageOrder;
             pos.x = mpFunc.ByteToPos(p2pgBPosX); pos.y = mpFunc.ByteToPos(p2pgBPosY);
             eulers.z = mpFunc.ByteToRot(p2pgBRotZ);
@@ -880,7 +880,7 @@ public class ClientControls : MonoBehaviour {
         gm.spriteMaster.ButtonSwitch(1, 2);
         // Landing restores the mass and gravity changed by a dunk approach and retracts both P2
         // arms with their colliders off. A P2 carrier that was marked as shooting releases the
-        // shot now.
+        // shot now, and the mark ends with this jump.
         jumpingP2 = false;
         p2PGARotating = true;
         p2CARotating = true;
@@ -893,6 +893,7 @@ public class ClientControls : MonoBehaviour {
         if (bBallPoss > 2 && shootingBBall) {
             Shoot(bBall.position, p1Goal);
         }
+        shootingBBall = false;
     }
     /// <summary>Shoot the specified from and to positions.</summary>
     private void Shoot(Vector2 from, Vector2 to) {
@@ -908,9 +909,9 @@ public class ClientControls : MonoBehaviour {
             if (rbP2pgB.rotation > 60) { error.x *= 0.85f; error.y *= 1.15f; }
             else if (rbP2pgB.rotation > 30) { error.x *= 0.9f; error.y *= 1.1f; }
             else if (rbP2pgB.rotation > 10) { error.x *= 0.95f; error.y *= 1.05f; }
-            else if (rbP2pgB.rotation < -10) { error.x *= 1.05f; error.y *= 0.95f; }
-            else if (rbP2pgB.rotation < -30) { error.x *= 1.1f; error.y *= 0.9f; }
             else if (rbP2pgB.rotation < -60) { error.x *= 1.15f; error.y *= 0.85f; }
+            else if (rbP2pgB.rotation < -30) { error.x *= 1.1f; error.y *= 0.9f; }
+            else if (rbP2pgB.rotation < -10) { error.x *= 1.05f; error.y *= 0.95f; }
             // For the arm angle, 80 to 120 is neutral. Above 240 or below 40 gives 0.9/1.1, 40 to
             // 80 gives 0.95/1.05, 120 to 160 gives 1.05/0.95, and 160 to 240 gives 1.1/0.9.
             if (rbP2pgA.rotation > 240 || rbP2pgA.rotation < 40) { error.x *= 0.9f; error.y *= 1.1f; }
@@ -922,9 +923,9 @@ public class ClientControls : MonoBehaviour {
             if (rbP2cB.rotation > 60) { error.x *= 0.85f; error.y *= 1.15f; }
             else if (rbP2cB.rotation > 30) { error.x *= 0.9f; error.y *= 1.1f; }
             else if (rbP2cB.rotation > 10) { error.x *= 0.95f; error.y *= 1.05f; }
-            else if (rbP2cB.rotation < -10) { error.x *= 1.05f; error.y *= 0.95f; }
-            else if (rbP2cB.rotation < -30) { error.x *= 1.1f; error.y *= 0.9f; }
             else if (rbP2cB.rotation < -60) { error.x *= 1.15f; error.y *= 0.85f; }
+            else if (rbP2cB.rotation < -30) { error.x *= 1.1f; error.y *= 0.9f; }
+            else if (rbP2cB.rotation < -10) { error.x *= 1.05f; error.y *= 0.95f; }
             if (rbP2cA.rotation > 240 || rbP2cA.rotation < 40) { error.x *= 0.9f; error.y *= 1.1f; }
             else if (rbP2cA.rotation < 80) { error.x *= 0.95f; error.y *= 1.05f; }
             else if (rbP2cA.rotation < 120) { error.x *= 1f; error.y *= 1f; }
@@ -1164,7 +1165,6 @@ public class ClientControls : MonoBehaviour {
     /// <summary>Finishs the dunk.</summary>
     public void FinishDunk(int player) {
         dunking = false;
-        rbBBall.AddForce(-Vector2.up * 100f);
         if (player == 3) {
             // Only P2 dunkers are released to physics here: the arm and legs go dynamic and the
             // legs get a random +x kick of 1000 to 2000.
@@ -1177,6 +1177,7 @@ public class ClientControls : MonoBehaviour {
             p2cDunker[2].AddForce(Vector2.right * Random.Range(1000f, 2000f));
         }
         ResetBasketball();
+        rbBBall.AddForce(-Vector2.up * 100f);
     }
     /// <summary>Resets the dunk parents.</summary>
     private void ResetDunkParents() {

@@ -751,9 +751,9 @@ public class Controls : MonoBehaviour {
         if (tilt > 60) { error.x *= 0.85f; error.y *= 1.15f; }
         else if (tilt > 30) { error.x *= 0.9f; error.y *= 1.1f; }
         else if (tilt > 10) { error.x *= 0.95f; error.y *= 1.05f; }
-        else if (tilt < -10) { error.x *= 1.05f; error.y *= 0.95f; }
-        else if (tilt < -30) { error.x *= 1.1f; error.y *= 0.9f; }
         else if (tilt < -60) { error.x *= 1.15f; error.y *= 0.85f; }
+        else if (tilt < -30) { error.x *= 1.1f; error.y *= 0.9f; }
+        else if (tilt < -10) { error.x *= 1.05f; error.y *= 0.95f; }
         // For the arm angle (P1's mirrored), 80 to 120 is neutral. Above 240 or below 40 gives
         // 0.9/1.1, 40 to 80 gives 0.95/1.05, 120 to 160 gives 1.05/0.95, and 160 to 240 gives
         // 1.1/0.9.

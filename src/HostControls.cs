@@ -221,9 +221,9 @@ public class HostControls : MonoBehaviour
 
 	public void UpdatePositions(byte messageOrder, byte p2pgBPosX, byte p2pgBPosY, byte p2pgBRotZ, byte p2pgBVelX, byte p2pgBVelY, byte p2pgBAng, byte p2pgARot, byte p2cBPosX, byte p2cBPosY, byte p2cBRotZ, byte p2cBVelX, byte p2cBVelY, byte p2cBAng, byte p2cARot)
 	{
-		// Drops stale or duplicate messages. The counter wraps, so a 0 that follows a value above
-		// 200 is treated as newer.
-		if(messageOrder > oppMessageOrder || (oppMessageOrder > 200 && messageOrder == 0))
+		// Drops stale or duplicate messages. The counter wraps, so a message up to 127 ahead of the
+		// last one is treated as newer.
+		if(messageOrder != oppMessageOrder && (byte)(messageOrder - oppMessageOrder) < 128)
 		{
 			oppMessageOrder = messageOrder;
 

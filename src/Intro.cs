@@ -78,13 +78,15 @@ public class Intro : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The off icons, quit dialog, settings and main menu all begin hidden, so the first touch can
-	/// only dismiss the prompt or hit the always-visible controls.
+	/// The sound and music icons show the kept state. The quit dialog, settings and main menu begin
+	/// hidden, so the first touch can only dismiss the prompt or hit the always-visible controls.
 	/// </summary>
 	void Start() {
 		//Set some Intro-specific variables.
-		tempSoundOff.SetActive(false);
-		tempMusicOff.SetActive(false);
+		tempSoundOff.SetActive(!gm.globalMaster.soundOn);
+		tempMusicOff.SetActive(gm.globalMaster.musicVolume <= 0.1f);
+		tempSoundOn.SetActive(gm.globalMaster.soundOn);
+		tempMusicOn.SetActive(gm.globalMaster.musicVolume > 0.1f);
 		reallyQuit.SetActive(false);
 		gm.settingsMenu.SetActive(false);
 
@@ -120,6 +122,9 @@ public class Intro : MonoBehaviour {
 				}
 				else if(hit.transform == custBtn) {
 					StartCoroutine(ToCustMenu());
+				}
+				else if(hit.transform == mpMenuBtn) {
+					StartCoroutine(ToMPMenu());
 				}
 				//Temp Sound and Music Controls
 				else if(hit.transform == tempSoundBtn) {

@@ -9,9 +9,9 @@ public class MPFunctions : MonoBehaviour
 {
 	public bool IsMoving(Vector2 velocity)
 	{
-		// Both axes have to exceed 0.05, so purely horizontal or purely vertical motion counts as
-		// not moving.
-		if(Mathf.Abs(velocity.x) > 0.05f && Mathf.Abs(velocity.y) > 0.05f)
+		// Either axis exceeding 0.05 counts, so purely horizontal or purely vertical motion is
+		// moving too.
+		if(Mathf.Abs(velocity.x) > 0.05f || Mathf.Abs(velocity.y) > 0.05f)
 		{
 			return true;
 		}

@@ -210,7 +210,7 @@ public class CustomisationTests : GameTest {
 
 public class OnlineMenuTests : GameTest {
     void Open() {
-        Do("key Space", "key M", "wait 0.2");
+        Do("key Space", "tap MPMenuBtn", "wait 0.2");
         Assert.True(Active("MPMenuScreen"));
     }
 

@@ -122,12 +122,14 @@ public class OnlineRuleTests : GameTest {
 
     [Fact]
     public void ClientTakesNewerHostUpdatesOnlyAndTheOrderWraps() {
+        SendHostUpdate(120, 1);
         SendHostUpdate(230, 2);
         Assert.Equal("2", Text("P1ScoreText"));
         SendHostUpdate(229, 3);
-        SendHostUpdate(1, 3);
         Assert.Equal("2", Text("P1ScoreText"));
-        SendHostUpdate(0, 5);
+        // The 0 after 255 was lost; a late 250 comes after the 1.
+        SendHostUpdate(1, 5);
+        SendHostUpdate(250, 3);
         Assert.Equal("5", Text("P1ScoreText"));
         Assert.Equal("60", Text("GameTimeText"));
     }
@@ -171,13 +173,29 @@ public class OnlineRuleTests : GameTest {
         session.Wait(0.2f);
         Assert.Equal(3, controls.bBallPoss);
         Assert.Equal(1, host.p2PGAWillShoot);
-        byte order = 1;
+        // Lost messages leave gaps in the order, which wraps past 255.
+        byte order = 40;
         foreach (float armTurn in new[] { 100f, 50f, 120f, 60f }) {
-            host.UpdatePositions(order++, mpFunc.PosToByte(-1.5f), mpFunc.PosToByte(-3f), 0, 127, 127, 127, mpFunc.RotToByte(armTurn),
+            host.UpdatePositions(order += 60, mpFunc.PosToByte(-1.5f), mpFunc.PosToByte(-3f), 0, 127, 127, 127, mpFunc.RotToByte(armTurn),
                 mpFunc.PosToByte(-3.5f), mpFunc.PosToByte(-3f), 0, 127, 127, 127, mpFunc.RotToByte(0.1f));
             Assert.Equal(armTurn == 60f ? 0 : 3, controls.bBallPoss);
         }
         Assert.True(Get<Rigidbody2D>("Bball").velocity.x > 0);
+    }
+
+    [Fact]
+    public void ClientShootsOnlyAfterAJumpStartedWithTheBall() {
+        ClientControls client = Get<ClientControls>("GameMaster");
+        Rigidbody2D ball = Get<Rigidbody2D>("Bball_CL");
+        client.UpdatePossession(3);
+        client.DoubleJump();
+        client.ResetJump();
+        Assert.False(ball.isKinematic);
+        // A later jump without the ball catches it in the air and lands holding it.
+        client.DoubleJump();
+        client.UpdatePossession(3);
+        client.ResetJump();
+        Assert.True(ball.isKinematic);
     }
 
     [Fact]
@@ -216,7 +234,7 @@ public class OnlineRuleTests : GameTest {
         Assert.False(mpFunc.ToleratePos(Vector2.zero, new Vector2(0.5f, 0f)));
         Assert.True(mpFunc.TolerateClientDifference(Vector2.zero, new Vector2(0.6f, 0.3f)));
         Assert.False(mpFunc.TolerateAng(10f, 15f));
-        Assert.False(mpFunc.IsMoving(new Vector2(3f, 0f)));
-        Assert.True(mpFunc.IsMoving(new Vector2(0.1f, -0.1f)));
+        Assert.True(mpFunc.IsMoving(new Vector2(3f, 0f)));
+        Assert.False(mpFunc.IsMoving(new Vector2(0.04f, -0.04f)));
     }
 }
