@@ -1042,8 +1042,8 @@ public class ClientControls : MonoBehaviour {
         }
     }
     /// <summary>Determines whether the specified player is grounded.</summary>
-    private bool IsGrounded(int playa) {
-        if (playa == 3) {
+    private bool IsGrounded(int player) {
+        if (player == 3) {
             // This is an overlap circle of radius 0.5 at the legs' origin. Any player code other
             // than 3 checks the centre.
             return Physics2D.OverlapCircle(trP2pgB.position, 0.5f, p2pgLayerMask);
