@@ -122,7 +122,7 @@ public class ClientControls : MonoBehaviour {
         // Every name looked up below must belong to an active object when the scene loads.
         // GameObject.Find skips inactive objects, and a miss throws on the first use.
         gm = gameObject.GetComponent<GameMaster>();
-        mpFunc = (MPFunctions)gameObject.GetComponent<MPFunctions>();
+        mpFunc = gameObject.GetComponent<MPFunctions>();
         //--
         p2Btn = GameObject.Find("P2Btn").transform;
         menuBtn = GameObject.Find("MenuBtn").transform;
@@ -204,12 +204,12 @@ public class ClientControls : MonoBehaviour {
         p2cDunker[1] = GameObject.Find("P2CHandDunk_CL").GetComponent<Rigidbody2D>();
         p2cDunker[2] = GameObject.Find("P2CLegsDunk_CL").GetComponent<Rigidbody2D>();
         //--
-        p1Goal = (Vector2)GameObject.Find("P1GoalControl").transform.position;
-        p2Goal = (Vector2)GameObject.Find("P2GoalControl").transform.position;
+        p1Goal = GameObject.Find("P1GoalControl").transform.position;
+        p2Goal = GameObject.Find("P2GoalControl").transform.position;
         p1Rim = GameObject.Find("P1Rim");
         p2Rim = GameObject.Find("P2Rim");
-        p1DunkControl = (Vector2)GameObject.Find("P1DunkControl").transform.position;
-        p2DunkControl = (Vector2)GameObject.Find("P2DunkControl").transform.position;
+        p1DunkControl = GameObject.Find("P1DunkControl").transform.position;
+        p2DunkControl = GameObject.Find("P2DunkControl").transform.position;
         tempText = GameObject.Find("ClientText").GetComponent<TextMesh>();
         //--
         rbP1pgA.centerOfMass = Vector2.zero;
@@ -340,28 +340,28 @@ public class ClientControls : MonoBehaviour {
                     p1pgDunkerParent.position = Vector2.Lerp(dunkPos, dunkTarget, dunkTimer);
                     preDunkFadeOutTimer -= (dunkSpeed * Time.deltaTime);
                     if (dunkTimer < 0f) { dunkTimer = 0; }
-                    p1pgDunkerParent.position += (Vector3)preDunkVelocity * (preDunkFadeOutTimer * Time.deltaTime);
+                    p1pgDunkerParent.position += preDunkVelocity * (preDunkFadeOutTimer * Time.deltaTime);
                 } else if (whoIsDunking == 2) {
                     dunkTimer += dunkSpeed * Time.deltaTime;
                     if (dunkTimer > 1f) { dunkTimer = 1f; }
                     p1cDunkerParent.position = Vector2.Lerp(dunkPos, dunkTarget, dunkTimer);
                     preDunkFadeOutTimer -= (dunkSpeed * Time.deltaTime);
                     if (dunkTimer < 0f) { dunkTimer = 0; }
-                    p1cDunkerParent.position += (Vector3)preDunkVelocity * (preDunkFadeOutTimer * Time.deltaTime);
+                    p1cDunkerParent.position += preDunkVelocity * (preDunkFadeOutTimer * Time.deltaTime);
                 } else if (whoIsDunking == 3) {
                     dunkTimer += dunkSpeed * Time.deltaTime;
                     if (dunkTimer > 1f) { dunkTimer = 1f; }
                     p2pgDunkerParent.position = Vector2.Lerp(dunkPos, dunkTarget, dunkTimer);
                     preDunkFadeOutTimer -= (dunkSpeed * Time.deltaTime);
                     if (dunkTimer < 0f) { dunkTimer = 0; }
-                    p2pgDunkerParent.position += (Vector3)preDunkVelocity * (preDunkFadeOutTimer * Time.deltaTime);
+                    p2pgDunkerParent.position += preDunkVelocity * (preDunkFadeOutTimer * Time.deltaTime);
                 } else if (whoIsDunking == 4) {
                     dunkTimer += dunkSpeed * Time.deltaTime;
                     if (dunkTimer > 1f) { dunkTimer = 1f; }
                     p2cDunkerParent.position = Vector2.Lerp(dunkPos, dunkTarget, dunkTimer);
                     preDunkFadeOutTimer -= (dunkSpeed * Time.deltaTime);
                     if (dunkTimer < 0f) { dunkTimer = 0; }
-                    p2cDunkerParent.position += (Vector3)preDunkVelocity * (preDunkFadeOutTimer * Time.deltaTime);
+                    p2cDunkerParent.position += preDunkVelocity * (preDunkFadeOutTimer * Time.deltaTime);
                 }
             } else {
                 FinishDunk(whoIsDunking);
@@ -1078,7 +1078,7 @@ public class ClientControls : MonoBehaviour {
             pos2d += vel * 0.08f;
             if ((endPos - pos2d).sqrMagnitude < 0.36f) {
                 dunkTarget.x = Mathf.Clamp(Mathf.Abs(pos2d.x), 4.3f, 4.65f);
-                dunkSpeed = 7f - (float)i * 0.8f;
+                dunkSpeed = 7f - i * 0.8f;
                 return true;
             }
         }

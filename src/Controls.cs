@@ -209,12 +209,12 @@ public class Controls : MonoBehaviour {
         p2cDunker[1] = GameObject.Find("P2CHandDunk").GetComponent<Rigidbody2D>();
         p2cDunker[2] = GameObject.Find("P2CLegsDunk").GetComponent<Rigidbody2D>();
         //--
-        p1Goal = (Vector2)GameObject.Find("P1GoalControl").transform.position;
-        p2Goal = (Vector2)GameObject.Find("P2GoalControl").transform.position;
+        p1Goal = GameObject.Find("P1GoalControl").transform.position;
+        p2Goal = GameObject.Find("P2GoalControl").transform.position;
         p1Rim = GameObject.Find("P1Rim");
         p2Rim = GameObject.Find("P2Rim");
-        p1DunkControl = (Vector2)GameObject.Find("P1DunkControl").transform.position;
-        p2DunkControl = (Vector2)GameObject.Find("P2DunkControl").transform.position;
+        p1DunkControl = GameObject.Find("P1DunkControl").transform.position;
+        p2DunkControl = GameObject.Find("P2DunkControl").transform.position;
         //--
         for (int p = 1; p <= 4; p++) {
             startPos[p] = Legs(p).position;
@@ -824,7 +824,7 @@ public class Controls : MonoBehaviour {
             pos2d += vel * 0.08f;
             if ((endPos - pos2d).sqrMagnitude < 0.36f) {
                 dunkTarget.x = Mathf.Sign(endPos.x) * Mathf.Clamp(Mathf.Abs(pos2d.x), 4.3f, 4.65f);
-                dunkSpeed = 7f - (float)i * 0.8f;
+                dunkSpeed = 7f - i * 0.8f;
                 return true;
             }
         }
