@@ -114,7 +114,6 @@ public class ClientControls : MonoBehaviour {
     private float preDunkFadeOutTimer = 0f, dunkSpeed;
     public LayerMask p2pgLayerMask, p2cLayerMask;
     private int rand;
-    private float randF;
     private TextMesh tempText;
     
     // Use this for initialization
@@ -949,10 +948,8 @@ public class ClientControls : MonoBehaviour {
         // The random spread grows with distance as ±dx/70, drawn separately for x and y. At 7
         // units each factor varies by up to ±10%; at 0 units there is no spread.
         if (bBallPoss > 2) {
-            randF = Random.Range(1f - (shootingDir.x / 70f), 1f + (shootingDir.x / 70f));
-            error.x *= randF;
-            randF = Random.Range(1f - (shootingDir.x / 70f), 1f + (shootingDir.x / 70f));
-            error.y *= randF;
+            error.x *= Random.Range(1f - (shootingDir.x / 70f), 1f + (shootingDir.x / 70f));
+            error.y *= Random.Range(1f - (shootingDir.x / 70f), 1f + (shootingDir.x / 70f));
         }
         // Before the error factors, x is pulled a fifth of the way toward 20 and y gains 1.5 times
         // the new x. For dx 4.5, dy 1 with only the distance factors (1.16, 0.96): x = 4.5 + 3.1 =

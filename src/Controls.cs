@@ -99,7 +99,6 @@ public class Controls : MonoBehaviour {
     private Vector3 preDunkVelocity;
     private float preDunkFadeOutTimer = 0f, dunkSpeed;
     public LayerMask p1pgLayerMask, p1cLayerMask, p2pgLayerMask, p2cLayerMask;
-    private float randF;
     //--
     /// <summary>The match's settings, kept for the rematch; online is the host's match.</summary>
     private int playerCount, p1Team, p2Team, bg;
@@ -777,10 +776,8 @@ public class Controls : MonoBehaviour {
         else if (shootingDir.x < 10) { error.x *= 1.56f; error.y *= 0.86f; }
         else { error.x *= 1.64f; error.y *= 0.84f; }
         // The random spread grows with distance as ±dx/70, drawn separately for x and y.
-        randF = Random.Range(1f - (shootingDir.x / 70f), 1f + (shootingDir.x / 70f));
-        error.x *= randF;
-        randF = Random.Range(1f - (shootingDir.x / 70f), 1f + (shootingDir.x / 70f));
-        error.y *= randF;
+        error.x *= Random.Range(1f - (shootingDir.x / 70f), 1f + (shootingDir.x / 70f));
+        error.y *= Random.Range(1f - (shootingDir.x / 70f), 1f + (shootingDir.x / 70f));
         // Before the error factors, x is pulled a fifth of the way toward 20 and y gains 1.5 times
         // the new x; all is then scaled by 12.
         shootingDir.x += ((20f - shootingDir.x) / 5f);
