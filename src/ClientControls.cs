@@ -1159,7 +1159,7 @@ public class ClientControls : MonoBehaviour {
             p2cDunkParent.gameObject.SetActive(false);
         }
     }
-    /// <summary>Finishs the dunk.</summary>
+    /// <summary>Finishes the dunk.</summary>
     public void FinishDunk(int player) {
         dunking = false;
         if (player == 3) {

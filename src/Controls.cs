@@ -862,7 +862,7 @@ public class Controls : MonoBehaviour {
         Legs(player).parent = DunkParent(player).transform;
         DunkParent(player).SetActive(false);
     }
-    /// <summary>Finishs the dunk: the ball is freed at the basket, where the basket rule scores it.</summary>
+    /// <summary>Finishes the dunk: the ball is freed at the basket, where the basket rule scores it.</summary>
     private void FinishDunk(int player) {
         dunking = false;
         // The dunker's arm and legs go dynamic and the legs get a kick of 1000 to 2000 past the
